@@ -101,6 +101,24 @@ namespace ClassViewExtract.Tests
 		}
 
 		[Fact]
+		public void Export_AfterSecondExtractionInSameJClassView()
+		{
+			JClassView jClassView = Extract(m_strTestDLL, Extract(m_strProgramDLL));
+			foreach( string strTable in new[] { "ClassInfo", "MethodInfo" } )
+				foreach( DataRow drData in jClassView.m_dsClassView.Tables[strTable].Rows )
+					drData["UserSelectedToExport"] = true;
+
+			StringBuilder strb_Output = new StringBuilder();
+			string strError = "";
+			int nTotalClass_ToExport = 0;
+			int nTotalMethod_ToExport = 0;
+			Assert.True(jClassView.ExportAllSelectedMethod(ref strb_Output, ref strError, ref nTotalClass_ToExport, ref nTotalMethod_ToExport), strError);
+			foreach( DataRow drMethod in jClassView.m_dsClassView.Tables["MethodInfo"].Rows )
+				Assert.Contains(" " + drMethod["MethodName"] + "(", strb_Output.ToString());
+			Assert.Contains("public bool Check(  ref  int nA, string strB )", strb_Output.ToString());
+		}
+
+		[Fact]
 		public void Start_ListsThenExportsSelection()
 		{
 			TextWriter twOriginal = Console.Out;

@@ -874,7 +874,7 @@ namespace ClassViewExtract
 		public string ExportSingleMethod(string strClassName, ref udt_MethodViewInfo udt_MethodView)
 		{
 			
-			DataRow[] drChildren = m_dsClassView.Tables["MethodInfo"].Rows[udt_MethodView.nMethodID].GetChildRows("Method2Param");
+			DataRow[] drChildren = m_dsClassView.Tables["MethodInfo"].Rows.Find(udt_MethodView.nMethodID).GetChildRows("Method2Param");
 			bool bVoidReturn = false;
 			string strParamHeader="";
 			string strParamHeader_ignoreTypeInModuleCode = "";
