@@ -106,10 +106,10 @@ namespace ClassViewExtract
 		
 			// The assembly stays loaded in the process after this call; loading the same path
 			// again gives no fresh view.
-			Assembly liveAssemble = Assembly.LoadFile(strFilePath);					
+			Assembly liveAssembly = Assembly.LoadFile(strFilePath);					
 			
 			// Only publicly visible types are listed, so internal classes never reach the tables.
-			Type[] publicTypeList = liveAssemble.GetExportedTypes();
+			Type[] publicTypeList = liveAssembly.GetExportedTypes();
 			
 			udt_ClassViewInfo udt_ClassView;
 			udt_ClassView = new udt_ClassViewInfo();
@@ -162,10 +162,10 @@ namespace ClassViewExtract
 
 
 				al_PropertyMethod.Clear();
-				MemberInfo[] Mymembeminfolist = typeJ.GetMembers();
+				MemberInfo[] memberInfoJList = typeJ.GetMembers();
 				// Property names are gathered per type so get_/set_ accessors can be told apart
 				// from ordinary methods whose names merely start with those prefixes.
-				CollectPropertyMethod(ref al_PropertyMethod, ref Mymembeminfolist);
+				CollectPropertyMethod(ref al_PropertyMethod, ref memberInfoJList);
 				foreach(MethodInfo  methodJ in methodInfoJList )
 				{
 					
@@ -225,9 +225,9 @@ namespace ClassViewExtract
 				}
 
 				Array.Clear(methodInfoJList, 0, methodInfoJList.Length);
-				Array.Clear(Mymembeminfolist, 0, Mymembeminfolist.Length);
+				Array.Clear(memberInfoJList, 0, memberInfoJList.Length);
 				methodInfoJList = null;
-				Mymembeminfolist = null;
+				memberInfoJList = null;
 				al_PropertyMethod.Clear();
 				nClassCount++;
 				Console.Write("Type " + nClassCount.ToString() + " of " + publicTypeList.Length.ToString() + " had done.\r\n");
@@ -620,13 +620,13 @@ namespace ClassViewExtract
 			return true;
 		}
 	
-		public void CollectPropertyMethod(ref ArrayList al_PropertyMethod, ref MemberInfo[] MymembeM )
+		public void CollectPropertyMethod(ref ArrayList al_PropertyMethod, ref MemberInfo[] memberInfoJList )
 		{
 
-			for( int i=0 ; i < MymembeM.Length; i++ )
+			for( int i=0 ; i < memberInfoJList.Length; i++ )
 			{
-				if( MymembeM[i].MemberType.ToString() == "Property" )
-					al_PropertyMethod.Add(MymembeM[i].Name);
+				if( memberInfoJList[i].MemberType.ToString() == "Property" )
+					al_PropertyMethod.Add(memberInfoJList[i].Name);
 			}
 			return;
 		}
