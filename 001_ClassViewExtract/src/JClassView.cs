@@ -659,40 +659,19 @@ namespace ClassViewExtract
 
 		private string ConvertToSyntaxCorrectKeyword(string strOriginal)
 		{
-			// The keyword map is built once on first use and then shared through a static field.
-			if( null == SyntaxKeywords.KeywordMap )
-			{
-				Hashtable hashtableJ = new Hashtable( 20, 0.5f );
-				hashtableJ.Add ( "Void", 0);
-				hashtableJ.Add ( "Int32", 1 );
-				hashtableJ.Add ( "Boolean", 2);
-				hashtableJ.Add ( "String", 3);
-				hashtableJ.Add ( "Double", 4);
-				hashtableJ.Add ( "Decimal", 5 );
-				hashtableJ.Add ( "Object", 6);
-				hashtableJ.Add( "Int32[]", 7);
-				hashtableJ.Add( "String[]", 8);		
-
-				SyntaxKeywords.KeywordMap  = hashtableJ;
-			}
-
 			// Maps CLR short names to C# keywords, e.g. "Int32" to "int"; any name not in the map,
-			// such as "DateTime", is returned unchanged.
-			string myParameterToSwitchOver = strOriginal;
-			Object switchIndexObject = myParameterToSwitchOver;
-			// A null input leaves the lookup key null, so the switch is skipped and null is
-			// returned.
-			if( null != myParameterToSwitchOver)	switchIndexObject =  SyntaxKeywords.KeywordMap[switchIndexObject];
-			if( null != switchIndexObject ) switch ( (int) switchIndexObject ) {			
-			case 0:	return "void"; 			
-			case 1:	return "int"; 	
-			case 2:	return "bool";													
-			case 3:	return "string"; 
-			case 4:	return "double";
-			case 5:	return "decimal";
-			case 6:	return "object";
-			case 7:	return "int[]";
-			case 8:	return "string[]";	
+			// such as "DateTime", or a null input, is returned unchanged.
+			switch ( strOriginal )
+			{
+			case "Void":	return "void";
+			case "Int32":	return "int";
+			case "Boolean":	return "bool";
+			case "String":	return "string";
+			case "Double":	return "double";
+			case "Decimal":	return "decimal";
+			case "Object":	return "object";
+			case "Int32[]":	return "int[]";
+			case "String[]":	return "string[]";
 			}
 			return strOriginal;
 
@@ -1012,13 +991,4 @@ namespace ClassViewExtract
 	
 	}
 
-}
-
-
-/// <summary>
-/// Holds the lazily built type-name map shared by all JClassView instances.
-/// </summary>
-internal class SyntaxKeywords
-{
-	internal static Hashtable KeywordMap ;
 }
